@@ -1,0 +1,9 @@
+using Talbenor.WML.What3Words.What3WordsService.Geocode.Result;
+
+namespace Talbenor.WML.What3Words.What3WordsService.Geocode
+{
+    public interface IW3WReverseGeocodeService
+    {
+        GeocodeResult FromLatLon(decimal lat, decimal lon);
+    }
+}

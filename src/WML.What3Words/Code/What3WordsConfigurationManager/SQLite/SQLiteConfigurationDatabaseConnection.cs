@@ -1,0 +1,8 @@
+using Talbenor.DataAccess;
+
+namespace Talbenor.WML.What3Words.Configuration
+{
+    public class What3WordsConfigDatabaseConnector : DbDatabase
+    {
+    }
+}
