@@ -13,7 +13,6 @@ using System.Web.Script.Services;
 using Talbenor.Util;
 using Talbenor.WML.What3Words.What3WordsService.Geocode;
 using Talbenor.WML.What3Words.Configuration;
-using Talbenor.WML.What3Words.Util;
 using Talbenor.WML.What3Words.What3WordsService.Geocode.Result;
 using Talbenor.WML.What3Words.Configuration.ServiceConfig;
 using System.ComponentModel.Design;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Result;
 using Newtonsoft.Json.Linq;
-using Talbenor.WML.What3Words.Util;
 
 namespace Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Version2
 {

@@ -1,4 +1,3 @@
-using Talbenor.WML.What3Words.Util;
 using Newtonsoft.Json.Linq;
 using Talbenor.WML.What3Words.What3WordsService.Geocode.Result;
 

@@ -1,6 +1,5 @@
 using Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Result;
 using Newtonsoft.Json.Linq;
-using Talbenor.WML.What3Words.Util;
 using Talbenor.WML.What3Words.What3WordsService.Geocode.Result;
 
 namespace Talbenor.WML.What3Words.What3WordsService.Geocode.Version2
