@@ -141,17 +141,25 @@ namespace Talbenor.WML.What3Words.What3WordsService {
 			{
 				service = new AutoSuggest.Version2.W3WAutoSuggestV3(config.ApiEndpoint, config.ApiKey)
 				{
-					Timeout = config.ForwardGeocodeTimeout,
+					Timeout = config.AutoSuggestTimeout,
 					Language = config.Language,
-					ClipPolicy = config.ClipPolicy
+					ClipPolicy = config.ClipPolicy,
+					Count = config.Count,
+					FocusX = config.FocusX,
+					FocusY = config.FocusY
 				};
 			}
 			else if (endPoint.EndsWith("v2/"))
 			{
 				service = new AutoSuggest.Version2.W3WAutoSuggestV2(config.ApiEndpoint, config.ApiKey)
 				{
-					Timeout = config.ReverseGeocodeTimeout,
-					Language = config.Language
+					Timeout = config.AutoSuggestTimeout,
+					Language = config.Language,
+					ClipPolicy = config.ClipPolicy,
+					MultiLingual = config.MultiLingualAutoSuggest,
+					Count = config.Count,
+					FocusX = config.FocusX,
+					FocusY = config.FocusY
 				};
 			}
 
@@ -201,7 +209,7 @@ namespace Talbenor.WML.What3Words.What3WordsService {
 			{
 				service = new Geocode.Version2.W3WForwardGeocodeV2(config.ApiEndpoint, config.ApiKey)
 				{
-					Timeout = config.ReverseGeocodeTimeout,
+					Timeout = config.ForwardGeocodeTimeout,
 					Language = config.Language
 				};
 			}
