@@ -6,7 +6,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 version=${W3W_API_VERSION:-v3} port=${PORT:-8080} api_port=${API_PORT:-8091} fastcgi_port=${FASTCGI_PORT:-9091}
-site=$PWD/src/components/What3Words/wml run=$PWD/.run db=$PWD/src/components/What3Words/wml/App_Data/What3WordsConfig.db
+site=$PWD/src/components/What3Words/wml run=$PWD/.run db=$site/App_Data/What3WordsConfig.db
 service=/What3WordsService/What3WordsService.asmx
 dotnet build src/Talbenor.WML.What3Words.csproj -c Release -o "$site/bin" -nologo -v q
 mkdir -p "$site/App_Data" "$run"
