@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Newtonsoft.Json;
 using Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Result;
 using Talbenor.WML.What3Words.What3WordsService.Geocode.Result;
@@ -23,24 +25,36 @@ namespace Talbenor.WML.What3Words.Tests
 		}
 
 		[Fact]
-		public void ReverseGeocodeGivesTheAddressOfTheSquareHoldingThePointFromApiV2()
+		public void ReverseGeocodeGivesTheAddressOfTheSquareHoldingThePointFromApiV2AndV3UnderACommaDecimalCulture()
 		{
-			var result = JsonConvert.DeserializeObject<GeocodeResult>(Site.V2Release.Value.Run(
-				() => new What3WordsService.What3WordsService().ReverseGeocode(51.507168m, -0.119509m)));
+			foreach (var site in new[] { Site.V2Release.Value, Site.V3Debug.Value })
+			{
+				var result = JsonConvert.DeserializeObject<GeocodeResult>(site.Run(() =>
+				{
+					Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+					return new What3WordsService.What3WordsService().ReverseGeocode(51.507168m, -0.119509m);
+				}));
 
-			Assert.Equal("cacu.lisu.zowa", result.Words);
-			Assert.InRange(51.507168m, result.SouthWestBound.Latitude, result.NorthEastBound.Latitude);
-			Assert.InRange(-0.119509m, result.SouthWestBound.Longitude, result.NorthEastBound.Longitude);
+				Assert.Equal("cacu.lisu.zowa", result.Words);
+				Assert.InRange(51.507168m, result.SouthWestBound.Latitude, result.NorthEastBound.Latitude);
+				Assert.InRange(-0.119509m, result.SouthWestBound.Longitude, result.NorthEastBound.Longitude);
+			}
 		}
 
 		[Fact]
-		public void AutoSuggestRanksTheConfigCountNearestTheFocus()
+		public void AutoSuggestRanksTheConfigCountNearestTheFocusUnderACommaDecimalCulture()
 		{
 			// No focus given: the service hands on ServiceConfig's focus (51.507168, -0.119509) and count (3).
-			var nearConfigFocus = JsonConvert.DeserializeObject<AutoSuggestResult>(Site.V3Debug.Value.Run(
-				() => new What3WordsService.What3WordsService().AutoSuggest("///cacu.lisu.zo")));
-			var nearGivenFocus = JsonConvert.DeserializeObject<AutoSuggestResult>(Site.V2Release.Value.Run(
-				() => new What3WordsService.What3WordsService().AutoSuggestWithFocus("///cacu.lisu.zo", 51.5m, -9.99m)));
+			var nearConfigFocus = JsonConvert.DeserializeObject<AutoSuggestResult>(Site.V3Debug.Value.Run(() =>
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				return new What3WordsService.What3WordsService().AutoSuggest("///cacu.lisu.zo");
+			}));
+			var nearGivenFocus = JsonConvert.DeserializeObject<AutoSuggestResult>(Site.V2Release.Value.Run(() =>
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				return new What3WordsService.What3WordsService().AutoSuggestWithFocus("///cacu.lisu.zo", 51.5m, -9.99m);
+			}));
 
 			Assert.Equal(new[] { "cacu.lisu.zowa 1", "cacu.lisu.zovu 2", "cacu.lisu.zowe 3" },
 				nearConfigFocus.Suggestions.ConvertAll(s => s.Words + " " + s.Rank));

@@ -1,6 +1,7 @@
 using Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Result;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Version2
@@ -52,7 +53,7 @@ namespace Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Version2
 
         private string GenerateQueryAddress(string fragment, decimal focusX, decimal focusY)
         {
-            return string.Format("{0}&focus={1},{2}", GenerateQueryAddress(fragment), focusX, focusY);
+            return string.Format(CultureInfo.InvariantCulture, "{0}&focus={1},{2}", GenerateQueryAddress(fragment), focusX, focusY);
         }
 
         public override string GetResourceName()

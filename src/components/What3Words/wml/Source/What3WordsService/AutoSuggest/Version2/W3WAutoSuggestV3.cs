@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Result;
@@ -53,7 +54,7 @@ namespace Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Version2
         }
 
         private string GenerateQueryAddress(string fragment, decimal focusX, decimal focusY)
-            => $"{GenerateQueryAddress(fragment)}&focus={focusX},{focusY}";
+            => FormattableString.Invariant($"{GenerateQueryAddress(fragment)}&focus={focusX},{focusY}");
 
 		public override string GetResourceName()
 		{

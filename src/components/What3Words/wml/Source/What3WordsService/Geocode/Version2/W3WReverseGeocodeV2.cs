@@ -1,4 +1,5 @@
 using Newtonsoft.Json.Linq;
+using System;
 using Talbenor.WML.What3Words.What3WordsService.Geocode.Result;
 
 namespace Talbenor.WML.What3Words.What3WordsService.Geocode.Version2
@@ -49,7 +50,7 @@ namespace Talbenor.WML.What3Words.What3WordsService.Geocode.Version2
 
 		private string GenerateQueryAddress(decimal lat, decimal lon)
 		{
-			return $"{GetBaseUri()}&coords={lat},{lon}";
+			return FormattableString.Invariant($"{GetBaseUri()}&coords={lat},{lon}");
 		}
 	}
 }

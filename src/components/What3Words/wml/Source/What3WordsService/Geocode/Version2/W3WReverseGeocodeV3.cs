@@ -1,5 +1,6 @@
 using Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Result;
 using Newtonsoft.Json.Linq;
+using System;
 using Talbenor.WML.What3Words.What3WordsService.Geocode.Result;
 
 namespace Talbenor.WML.What3Words.What3WordsService.Geocode.Version2
@@ -50,7 +51,7 @@ namespace Talbenor.WML.What3Words.What3WordsService.Geocode.Version2
 
 		private string GenerateQueryAddress(decimal lat, decimal lon)
 		{
-			return $"{GetBaseUri()}&coordinates={lat},{lon}";
+			return FormattableString.Invariant($"{GetBaseUri()}&coordinates={lat},{lon}");
 		}
 	}
 }
