@@ -11,7 +11,7 @@ service=/What3WordsService/What3WordsService.asmx
 dotnet build src/Talbenor.WML.What3Words.csproj -c Release -o "$site/bin" -nologo -v q
 mkdir -p "$site/App_Data" "$run"
 rm -f "$db"
-sqlite3 "$db" < src/WML.What3Words/Code/What3WordsConfigurationManager/SQLite/What3WordsConfig.sql
+sqlite3 "$db" < src/Configuration/What3WordsConfig.sql
 sqlite3 "$db" "INSERT INTO ServiceConfig (ApiKey, ApiEndpoint) VALUES ('local-key', 'http://127.0.0.1:$api_port/$version/');
 INSERT INTO ClientConfig (AutoSuggestServiceEndpoint, ForwardGeocodeServiceEndpoint, ReverseGeocodeServiceEndpoint, MapPinIconName)
 VALUES ('$service/AutoSuggest', '$service/ForwardGeocode', '$service/ReverseGeocode', 'w3w_pin');"
