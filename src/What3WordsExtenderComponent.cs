@@ -225,22 +225,21 @@ namespace Talbenor.WML.What3Words
 			dialog.RadioButtonOnSrc = "img/SearchUIOn.png";
 			dialog.RadioButtonOffSrc = "img/SearchUIOff.png";
 
-			var what3Words = dialog as What3WordsDialog;
 			if (DebugEnabled)
 			{
-				what3Words.SetUpWebScriptsDebug();
+				dialog.SetUpWebScriptsDebug();
 			}
 			else
 			{
-				what3Words.SetUpWebScripts();
+				dialog.SetUpWebScripts();
 			}
 
-			return what3Words;
+			return dialog;
 		}
 
 		private What3WordsToolstripButton CreateButton(
 			string buttonId, string dialogId,
-			What3WordsButtonLabels dialogLabels,
+			What3WordsButtonLabels buttonLabels,
 			What3WordsClientConfiguration config)
 		{
 
@@ -249,28 +248,27 @@ namespace Talbenor.WML.What3Words
 				DialogControllerId = this.DialogControllerID
 			};
 
-			button.ToolTip = dialogLabels.ButtonTooltip;
+			button.ToolTip = buttonLabels.ButtonTooltip;
 
-			button.LabelText = dialogLabels.ButtonAltText;
+			button.LabelText = buttonLabels.ButtonAltText;
 			button.CssClass = "imageButton rightImage";
 
 			button.IconCssClass = "toolbarButton w3w_toolstrip_button";
-			button.ScriptContentPlaceHolder = "scriptcontainer";
+			button.ScriptContentPlaceHolder = this.ScriptContentPlaceHolder;
 
 			button.ShowText = true;
 			button.IconPosition = IconPositionEnum.Left;
 
-			var what3Words = button as What3WordsToolstripButton;
 			if (DebugEnabled)
 			{
-				what3Words.SetUpWebScriptsDebug();
+				button.SetUpWebScriptsDebug();
 			}
 			else
 			{
-				what3Words.SetUpWebScripts();
+				button.SetUpWebScripts();
 			}
 
-			return what3Words;
+			return button;
 		}
 
 		#endregion
