@@ -39,7 +39,7 @@ namespace Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Version2
 
         private string GetCount()
         {
-            int count = Count.HasValue ? Count.GetValueOrDefault() : DefaultCount;
+            int count = Count ?? DefaultCount;
             return string.Format("&count={0}", count);
         }
 

@@ -48,7 +48,7 @@ namespace Talbenor.WML.What3Words.What3WordsService.AutoSuggest.Version2
 
         private string GetClipPolicy()
 		{
-			string clipPolicy = (string.IsNullOrWhiteSpace(ClipPolicy)) ? "" : $"&{ClipPolicy}";
+			string clipPolicy = (string.IsNullOrWhiteSpace(ClipPolicy)) ? DefaultClipPolicy : $"&{ClipPolicy}";
 
 			return clipPolicy;
         }
